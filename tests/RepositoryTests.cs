@@ -34,7 +34,7 @@ namespace AdrenoDriverDownloader.Tests
         }
 
         [Fact]
-        public void DefaultCannotBeRemovedNorDisabledWhileLastEnabled()
+        public void DefaultCannotBeRemovedNorLastEnabledDisabled()
         {
             var service = Start();
             var defaultId = service.GetAllRepositories().Single().Id;
@@ -42,6 +42,7 @@ namespace AdrenoDriverDownloader.Tests
             Assert.False(service.SetRepositoryEnabled(defaultId, false));
             service.AddRepository(Repository.FromUrl("one/first"));
             Assert.True(service.SetRepositoryEnabled(defaultId, false));
+            Assert.False(service.SetRepositoryEnabled(service.GetEnabledRepositories().Single().Id, false));
             Assert.Equal(1, service.GetEnabledRepositoryCount());
             Assert.False(service.SetRepositoryEnabled("unknown", true));
         }

@@ -89,10 +89,9 @@ namespace AdrenoDriverDownloader.Services
                 return false;
 
             // Don't allow disabling all repositories
-            if (repository.IsDefault && !enabled)
+            if (repository.IsEnabled && !enabled)
             {
-                // Only blocks disabling the default while it is the last enabled one; a
-                // non-default entry can still be disabled even if it is the last enabled.
+                // Blocks disabling any repository while it is the last enabled one.
                 var enabledCount = _repositories.Count(r => r.IsEnabled);
                 if (enabledCount <= 1)
                     return false; // Keep at least one repository enabled
